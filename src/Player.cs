@@ -36,6 +36,9 @@ public class Player : MonoBehaviour {
 		rigidbody2d = GetComponent<Rigidbody2D>();
 		sprite = GetComponent<SpriteRenderer>();
 		startingHealth = health;
+		//the scene's explosions, so the ship may blow up and go when its health runs out
+		explosonsHandler = GameObject.FindGameObjectWithTag("ExplosonsHandler").GetComponent<ExplosonsHandler>();
+		mayDestroySelf = true;
 	}
 
 	bool dead;
