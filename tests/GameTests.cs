@@ -120,7 +120,7 @@ public class GameTests {
 		Run("frames 30");
 		GameObject[] fired = Items(scene.gunBullets[0]).Where(b => b.activeSelf).ToArray();
 		Assert.Equal(2, fired.Length);
-		Assert.Empty(Items(scene.gunBullets[1]).Where(b => b.activeSelf));
+		Assert.DoesNotContain(Items(scene.gunBullets[1]), b => b.activeSelf);
 	}
 
 	[Fact]
