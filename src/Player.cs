@@ -93,9 +93,9 @@ public class Player : MonoBehaviour {
     		if(movement.sqrMagnitude > 1)
        		movement.Normalize() ;
 
-    		movement *= Time.deltaTime;
-    		// Per-frame scaling then times 200: at 60 fps a full tilt gives about 3.3, then
-    		// multiplied by speed in the velocity below.
+    		movement *= 1f / 60f;
+    		// This is a velocity, so it is scaled by a fixed 1/60 s, not the frame's time, then times 200:
+    		// a full tilt gives about 3.3 at any frame rate, then multiplied by speed in the velocity below.
     		ForwardX = movement.x * 200f;
 			ForwardY = movement.y * 200f;
 		}

@@ -32,6 +32,11 @@ public class GameTests {
 		//a small tilt is not normalized: x 0.3 * 200 * 5 / 60 in the one frame that moves
 		Run("tilt 0.3 -0.65", "frames 2");
 		AssertAt(0.0833f, 0, scene.ship.transform.position);
+		//the same speed on a slower device: twice the way in a frame of 1/30 s
+		scene = new Scene();
+		Engine.frameTime = 1f / 30;
+		Run("tilt 0.3 -0.65", "frames 2");
+		AssertAt(0.1667f, 0, scene.ship.transform.position);
 		//a full tilt is: (1, 0.65) normalized
 		scene = new Scene();
 		Run("tilt 1 0", "frames 2");

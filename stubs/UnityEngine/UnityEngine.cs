@@ -117,7 +117,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float deltaTime { get { return 1f / 60; } }
+		public static float deltaTime { get { return Engine.frameTime; } }
 	}
 
 	// The phone: the host sets its tilt and touches.
@@ -153,14 +153,17 @@ namespace UnityEngine {
 		public Transform transform { get { return gameObject.transform; } }
 	}
 
-	// Not in Unity: the engine's own part. Run is one frame of a fixed 1/60 s; Clear starts an empty world.
+	// Not in Unity: the engine's own part. Run is one frame of frameTime, 1/60 s unless a slower or faster
+	// device is played; Clear starts an empty world at 1/60 s.
 	public static class Engine {
+		public static float frameTime = 1f / 60;
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Object> doomed = new List<Object>();
 
 		public static void Clear () {
 			objects.Clear();
 			doomed.Clear();
+			frameTime = 1f / 60;
 			AudioSource.played.Clear();
 			Input.acceleration = Vector3.zero;
 			Input.touches = new Touch[0];
