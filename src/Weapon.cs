@@ -32,10 +32,10 @@ public class Weapon : MonoBehaviour {
 			GameObject[] getMarkPools = GameObject.FindGameObjectsWithTag("BulletPool");
 			foreach(GameObject pool in getMarkPools)
 			{
-				BulletPool poolScript1 = pool.GetComponent<BulletPool>();
-				if(poolScript1.id == markPoolID)
+				BulletPool poolScript = pool.GetComponent<BulletPool>();
+				if(poolScript.id == markPoolID)
 				{
-					markPool = poolScript1;
+					markPool = poolScript;
 				}
 			}
 		}
