@@ -50,33 +50,33 @@ public class Powerups : MonoBehaviour {
 	void Start () {
 		player = GetComponent<Player>();
 
-		Transform[] allActivePowerupAssets = GetComponentsInChildren<Transform>(true);
+		Transform[] allPowerupAssets = GetComponentsInChildren<Transform>(true);
 
-		for(int i = 0; i < allActivePowerupAssets.Length; i++)
+		for(int i = 0; i < allPowerupAssets.Length; i++)
 		{
-			if(allActivePowerupAssets[i].tag == "BeamLaser")
+			if(allPowerupAssets[i].tag == "BeamLaser")
 			{
-				beamLaser = allActivePowerupAssets[i].gameObject;
+				beamLaser = allPowerupAssets[i].gameObject;
 			}
-			else if(allActivePowerupAssets[i].tag == "Shield")
+			else if(allPowerupAssets[i].tag == "Shield")
 			{
-				shield = allActivePowerupAssets[i].gameObject;
+				shield = allPowerupAssets[i].gameObject;
 			}
-			else if(allActivePowerupAssets[i].tag == "Gun")
+			else if(allPowerupAssets[i].tag == "Gun")
 			{
-				gun = allActivePowerupAssets[i].GetComponent<Gun>();
+				gun = allPowerupAssets[i].GetComponent<Gun>();
 			}
-			else if(allActivePowerupAssets[i].tag == "MinnowGun")
+			else if(allPowerupAssets[i].tag == "MinnowGun")
 			{
-				minnowGun = allActivePowerupAssets[i].gameObject;
+				minnowGun = allPowerupAssets[i].gameObject;
 			}
-			else if(allActivePowerupAssets[i].tag == "HeavyGun")
+			else if(allPowerupAssets[i].tag == "HeavyGun")
 			{
-				heavyGun = allActivePowerupAssets[i].GetComponent<Gun>();
+				heavyGun = allPowerupAssets[i].GetComponent<Gun>();
 			}
-			else if(allActivePowerupAssets[i].tag == "RapidFire")
+			else if(allPowerupAssets[i].tag == "RapidFire")
 			{
-				rapidFire = allActivePowerupAssets[i].GetComponent<Gun>();
+				rapidFire = allPowerupAssets[i].GetComponent<Gun>();
 			}
 		}
 
